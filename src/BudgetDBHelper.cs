@@ -288,10 +288,7 @@ namespace Budgets
                 parms[5] = new SqlParameter("@CreatedBy", SqlDbType.BigInt);
                 parms[5].Value = vUserId;
                 parms[6] = new SqlParameter("@CreatedOn", SqlDbType.DateTime);
-                // This sends the creation time as text in day-month-year order, unlike the
-                // year-month-day text used elsewhere in this class. The provider converts it to
-                // DateTime when the command runs.
-                parms[6].Value = Convert.ToDateTime(vCreatedOn).ToString("dd-MM-yyyy HH:mm:ss");
+                parms[6].Value = vCreatedOn;
 
 
                 // Convert.ToInt32 turns a null scalar into 0, the same value the catch block
@@ -345,9 +342,9 @@ namespace Budgets
                 parms[5] = new SqlParameter("@CreatedBy", SqlDbType.BigInt);
                 parms[5].Value = vUserId;
                 parms[6] = new SqlParameter("@CreatedOn", SqlDbType.DateTime);
-                // Same day-month-year text as in GetBudgetCatMasterId; the two methods must stay
-                // in step, since both feed the same category columns.
-                parms[6].Value = Convert.ToDateTime(vCreatedOn).ToString("dd-MM-yyyy HH:mm:ss");
+                // Same value as in GetBudgetCatMasterId; the two methods must stay in step, since
+                // both feed the same category columns.
+                parms[6].Value = vCreatedOn;
 
 
                 ocSql.ExecuteNonQuery(ocSql.connString(), CommandType.StoredProcedure, procName, parms);

@@ -1278,9 +1278,7 @@ namespace Budgets
                 cErrorFlag = true;
                 cErrorLog = "StoreBudgetDefault :" + ex.Message;
                 ocErr.GetErrorMessage("cErrorLog :"+cErrorLog,"Budget");
-                // The method returns true even after a failure, so callers must check ErrorFlag to
-                // see it.
-                return true;
+                return false;
             }
         }
 
@@ -1293,7 +1291,6 @@ namespace Budgets
         {
             try
             {
-                decimal d = Decimal.Parse(vAmount.ToString(), System.Globalization.CultureInfo.InvariantCulture);
                 CultureInfo hindi = new CultureInfo("hi-IN");
                 // The hi-IN culture groups digits in the Indian style, so 1234567.5 becomes
                 // "12,34,567.5". The ".##" part shows at most two decimals and drops trailing
@@ -1472,11 +1469,11 @@ namespace Budgets
                     int ItemId = 0;
                     string ItemName = string.Empty;
 
-                    // Only the last item row of each budget is kept, for its item id, name and
+                    // Only the last item row of each budget is kept, for its line id, name and
                     // amount.
                     foreach (DataRow drBudData in dTbudgetData.Rows)
                     {
-                        ItemId = Convert.ToInt32(drBudData["ItemId"]);
+                        ItemId = Convert.ToInt32(drBudData["BudGetItemId"]);
                         ItemName = Convert.ToString(drBudData["ItemName"]);
                         BudAmt = Convert.ToDouble(drBudData["BudgetAmt"]);
                     }
@@ -1488,7 +1485,7 @@ namespace Budgets
                         throw new Exception(ocBudget.ErrorLog);
                     }
 
-                    // Payments are filtered by BudgetItemId against the item id taken above, then
+                    // Payments are filtered by BudgetItemId against the line id taken above, then
                     // summed both per budget and for the whole event.
                     DataRow[] drBudPament = dtBudgetPayment.Select("BudgetItemId='" + ItemId + "'", "PaymentDate ASC");
                     if (drBudPament.Length != 0)
@@ -1559,7 +1556,7 @@ namespace Budgets
                 double BudAmt = 0;
                 foreach (DataRow drBudData in dTbudgetData.Rows)
                 {
-                    ItemId = Convert.ToInt32(drBudData["ItemId"]);
+                    ItemId = Convert.ToInt32(drBudData["BudGetItemId"]);
                     ItemName = Convert.ToString(drBudData["ItemName"]);
                     BudAmt = Convert.ToDouble(drBudData["BudgetAmt"]);
                 }
@@ -2505,9 +2502,7 @@ namespace Budgets
                 DataTable dTEvent = ocBudget.GetEventTypeAndSubTypeById(vEventId);
                 if (dTEvent == null)
                 {
-                    // This throws only when the error flag is not set. A flagged null table goes
-                    // on to the foreach below, which throws on null.
-                    if(!ocBudget.ErrorFlag)
+                    if (ocBudget.ErrorFlag)
                     {
                         throw new Exception(ocBudget.ErrorLog);
                     }
@@ -2520,8 +2515,6 @@ namespace Budgets
                 if (vDefaultFlag == 1)
                 {
                     bool bresult = StoreBudgetDefault(vBudgetAmt, vUserId, vEventId, Occlist, vEventType);
-                    // StoreBudgetDefault reports true even after catching a failure, so this
-                    // branch is reached only if it returns false from its success path.
                     if (!bresult)
                     {
                         throw new Exception(cErrorLog);
