@@ -383,7 +383,8 @@ namespace SqlServer
         {
             ReadOnlyCollection<DbColumn> columns = reader.GetColumnSchema();
             byte[] types = new byte[columns.Count];
-            byte[] scales = new byte[columns.Count];
+            // The scale of a decimal column, the byte count of an integer column.
+            byte[] sizes = new byte[columns.Count];
             w.Write((byte)0x81);
             w.Write((ushort)columns.Count);
             for (int i = 0; i < columns.Count; i++)
@@ -395,8 +396,8 @@ namespace SqlServer
                 if (dataType == typeof(decimal))
                 {
                     types[i] = DecimalN;
-                    scales[i] = (byte)(column.NumericScale ?? 0);
-                    w.Write(new byte[] { DecimalN, 17, (byte)Math.Min(38, column.NumericPrecision ?? 38), scales[i] });
+                    sizes[i] = (byte)(column.NumericScale ?? 0);
+                    w.Write(new byte[] { DecimalN, 17, (byte)Math.Min(38, column.NumericPrecision ?? 38), sizes[i] });
                 }
                 else if (dataType == typeof(double) || dataType == typeof(float))
                 {
@@ -419,9 +420,9 @@ namespace SqlServer
                 {
                     // Integers: tinyint, int or bigint, by their size in MariaDB.
                     types[i] = IntN;
-                    scales[i] = (byte)(dataType == typeof(byte) || dataType == typeof(sbyte) ? 1
+                    sizes[i] = (byte)(dataType == typeof(byte) || dataType == typeof(sbyte) ? 1
                         : dataType == typeof(int) || dataType == typeof(short) || dataType == typeof(ushort) ? 4 : 8);
-                    w.Write(new byte[] { IntN, scales[i] });
+                    w.Write(new byte[] { IntN, sizes[i] });
                 }
                 WriteBVarChar(w, column.ColumnName);
             }
@@ -431,7 +432,7 @@ namespace SqlServer
                 w.Write((byte)0xD1);
                 for (int i = 0; i < columns.Count; i++)
                 {
-                    WriteValue(w, types[i], scales[i], reader.GetValue(i));
+                    WriteValue(w, types[i], sizes[i], reader.GetValue(i));
                 }
                 rows++;
             }
