@@ -69,9 +69,12 @@ namespace Budgets
 
 
                 // The totals come back as a JSON string and are nested as a string value. On
-                // failure, that method returns its error text, which is then embedded here as if
-                // it were data.
+                // failure, that method sets ErrorFlag and returns its error text, which stops here.
                 string tdetails = GetBudgetTotalDetails(vEventId);
+                if (cErrorFlag)
+                {
+                    throw new Exception(cErrorLog);
+                }
                 TotalDetails.Add("TotalDetails", tdetails);
                 string curSymbol = ocBudget.GetCurrencySymbol(vEventId);
                 // An empty symbol is an error only if the data layer flagged one. Otherwise the
@@ -184,6 +187,10 @@ namespace Budgets
                     // This makes one extra data round trip per category for the line-level detail,
                     // which is returned as an embedded JSON string rather than a nested object.
                     string ItemBudgetData = GetBudgetItemData(vEventId, itemId);
+                    if (cErrorFlag)
+                    {
+                        throw new Exception(cErrorLog);
+                    }
                     item.Add("BudgetItemData", ItemBudgetData);
 
                     items.Add(item);
@@ -227,8 +234,16 @@ namespace Budgets
 
 
                 string tdetails = GetBudgetTotalDetails(vEventId);
+                if (cErrorFlag)
+                {
+                    throw new Exception(cErrorLog);
+                }
                 TotalDetails.Add("TotalDetails", tdetails);
                 string bdetails = GetBudgetData(vEventId);
+                if (cErrorFlag)
+                {
+                    throw new Exception(cErrorLog);
+                }
                 Dictionary<string, string> bdata = new Dictionary<string, string>();
                 bdata.Add("BudgetData", bdetails);
 
@@ -1411,8 +1426,8 @@ namespace Budgets
             {
                 cErrorFlag = true;
                 cErrorLog = "GetBudgetTotalDetails :" + ex.Message;
-                // On failure the error text itself is returned. Callers that nest this string,
-                // such as GetBudgetAllDataNew, pass that text on as data.
+                // On failure the error text itself is returned, with ErrorFlag set, which callers
+                // that nest this string check.
                 return cErrorLog;
             }
         }
