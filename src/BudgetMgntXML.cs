@@ -506,16 +506,14 @@ namespace Budgets
                     double bamt = Convert.ToDouble(drBudget["BudgetAmt"]);
                     if (curSymbol == "₹")
                     {
-                        // Rupee amounts get Indian grouping, and other currencies get the plain
-                        // text form of the double.
+                        // Rupee amounts get Indian grouping, and other currencies the plain
+                        // "0.##" form.
                         string indbamt =  IndAmount(bamt);
                         detail.Add("BudgetAmt", indbamt);
                     }
                     else
                     {
-                        // The amount is turned into a string before formatting, so the "0.##"
-                        // pattern has no effect and the double's default text is sent.
-                        detail.Add("BudgetAmt",string.Format("{0:0.##}", bamt.ToString())); 
+                        detail.Add("BudgetAmt",string.Format("{0:0.##}", bamt)); 
                     }
                     detail.Add("Note", Convert.ToString(drBudget["Note"]));
                     detail.Add("UpdatedOn", Convert.ToString(drBudget["UpdatedOn"]));
@@ -719,9 +717,9 @@ namespace Budgets
                         throw new Exception(ocBudget.ErrorLog);
                     }
 
-                    // The log is written after the update and receives the item, amount and note
-                    // read before it, so it keeps the prior values of those fields.
-                    bool resss = ocBudget.StoreBudgetItemLog(BudgetItemId, vBudgetId, itemId, Budgetamt, Note, vCreatedBy, updatedOn, vEventId, vPaymentReminderDate);
+                    // The log is written after the update and receives the item, amount, note and
+                    // reminder date read before it, so it keeps the prior values of those fields.
+                    bool resss = ocBudget.StoreBudgetItemLog(BudgetItemId, vBudgetId, itemId, Budgetamt, Note, vCreatedBy, updatedOn, vEventId, payDate);
                     if (!resss)
                     {
                         throw new Exception(ocBudget.ErrorLog);
