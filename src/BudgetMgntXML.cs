@@ -618,7 +618,7 @@ namespace Budgets
                 // minus that. For example, 10000 - (3000 + 2000) = 5000. It goes negative when
                 // payments exceed the estimate.
                 double ActualAmt = ActualAmtPaid + ActualAmtPandding;
-                double spentAmt = dBugAmt - ActualAmt;
+                double remAmt = dBugAmt - ActualAmt;
 
 
                 Dictionary<string, string> data = new Dictionary<string, string>();
@@ -629,7 +629,7 @@ namespace Budgets
                 data.Add("PaidAmt", ActualAmtPaid.ToString("0.00"));
                 data.Add("PanddingAmt", ActualAmtPandding.ToString("0.00"));
                 data.Add("SpentAmt", ActualAmt.ToString("0.00"));
-                data.Add("RemAmt", spentAmt.ToString("0.00"));
+                data.Add("RemAmt", remAmt.ToString("0.00"));
                 return giveJson(data);
             }
             catch (Exception ex)
@@ -886,7 +886,7 @@ namespace Budgets
                 }
 
                 double ActualAmt = ActualAmtPaid + ActualAmtPandding;
-                double spentAmt = dBugAmt - ActualAmt;
+                double remAmt = dBugAmt - ActualAmt;
 
                 Dictionary<string, string> data = new Dictionary<string, string>();
                 data.Add("Success", "1");
@@ -894,7 +894,7 @@ namespace Budgets
                 data.Add("PaidAmt", ActualAmtPaid.ToString("0.00"));
                 data.Add("PanddingAmt", ActualAmtPandding.ToString("0.00"));
                 data.Add("SpentAmt", ActualAmt.ToString("0.00"));
-                data.Add("RemAmt", spentAmt.ToString("0.00"));
+                data.Add("RemAmt", remAmt.ToString("0.00"));
                 return giveJson(data);
             }
             catch (Exception ex)
@@ -2399,10 +2399,9 @@ namespace Budgets
                         detail.Add("BudgetAmt",tmpAmt.ToString("#,##0.##"));
                     }
 
-                    double BudetAmt = 0;
-                    double ActualAmt = 0;
-                    // Here BudetAmt holds the paid sum (status 1) and ActualAmt the pending sum,
-                    // as the output keys show.
+                    double PaidAmt = 0;
+                    double PendingAmt = 0;
+                    // Status 1 counts as paid and any other status as pending.
                     DataRow[] drBpayment = dTbpayment.Select("BudgetItemId='" + budgetitem + "'");
                     if (drBpayment.Length != 0)
                     {
@@ -2411,28 +2410,28 @@ namespace Budgets
                             int pstatus = Convert.ToInt32(drpayment["PayStatus"]);
                             if (pstatus == 1)
                             {
-                                BudetAmt = BudetAmt + Convert.ToDouble(drpayment["Amount"]);
+                                PaidAmt = PaidAmt + Convert.ToDouble(drpayment["Amount"]);
                             }
                             else
                             {
-                                ActualAmt = ActualAmt + Convert.ToDouble(drpayment["Amount"]);
+                                PendingAmt = PendingAmt + Convert.ToDouble(drpayment["Amount"]);
                             }
                         }
                     }
-                    double totSpentAmt = BudetAmt + ActualAmt;
+                    double totSpentAmt = PaidAmt + PendingAmt;
                     if (curSymbol == "₹")
                     {
-                        string bamt = IndAmount(BudetAmt);
+                        string bamt = IndAmount(PaidAmt);
                         detail.Add("PaidAmt", bamt);
-                        string pamt = IndAmount(ActualAmt);
+                        string pamt = IndAmount(PendingAmt);
                         detail.Add("PanddingAmt", pamt);
                         string spamt = IndAmount(totSpentAmt);
                         detail.Add("SpentAmt", spamt);
                     }
                     else
                     {
-                        detail.Add("PaidAmt", BudetAmt.ToString("#,##0.##"));
-                        detail.Add("PanddingAmt", ActualAmt.ToString("#,##0.##"));
+                        detail.Add("PaidAmt", PaidAmt.ToString("#,##0.##"));
+                        detail.Add("PanddingAmt", PendingAmt.ToString("#,##0.##"));
                         detail.Add("SpentAmt", totSpentAmt.ToString("#,##0.##"));
                     }
                     
@@ -2634,33 +2633,33 @@ namespace Budgets
                     }
                     detail.Add("Note", Convert.ToString(drBudget["Note"]));
 
-                    double BudetAmt = 0;
-                    double ActualAmt = 0;
+                    double PaidAmt = 0;
+                    double PendingAmt = 0;
                     DataRow[] drBpayment = dTbpayment.Select("BudgetItemId='" + BudGetItemId + "'");
                     if (drBpayment.Length != 0)
                     {
                         foreach (DataRow drpayment in drBpayment)
                         {
-                            // Status 1 is summed as paid into BudetAmt, and anything else as
-                            // pending into ActualAmt. Remaining is the line amount minus both.
+                            // Status 1 is summed as paid into PaidAmt, and anything else as
+                            // pending into PendingAmt. Remaining is the line amount minus both.
                             int pstatus = Convert.ToInt32(drpayment["PayStatus"]);
                             if (pstatus == 1)
                             {
-                                BudetAmt = BudetAmt + Convert.ToDouble(drpayment["Amount"]);
+                                PaidAmt = PaidAmt + Convert.ToDouble(drpayment["Amount"]);
                             }
                             else
                             {
-                                ActualAmt = ActualAmt + Convert.ToDouble(drpayment["Amount"]);
+                                PendingAmt = PendingAmt + Convert.ToDouble(drpayment["Amount"]);
                             }
                         }
                     }
-                    double totActAmt = BudetAmt + ActualAmt;
+                    double totActAmt = PaidAmt + PendingAmt;
                     double totRemAmt = tmpAmt - totActAmt;
                     if (curSymbol == "₹")
                     {
-                        string bamt = IndAmount(BudetAmt);
+                        string bamt = IndAmount(PaidAmt);
                         detail.Add("PaidAmt", bamt);
-                        string pamt = IndAmount(ActualAmt);
+                        string pamt = IndAmount(PendingAmt);
                         detail.Add("PanddingAmt", pamt);
                         string spamt = IndAmount(totActAmt);
                         detail.Add("SpentAmt", spamt);
@@ -2669,8 +2668,8 @@ namespace Budgets
                     }
                     else
                     {
-                        detail.Add("PaidAmt", BudetAmt.ToString("#,##0.##"));
-                        detail.Add("PanddingAmt", ActualAmt.ToString("#,##0.##"));
+                        detail.Add("PaidAmt", PaidAmt.ToString("#,##0.##"));
+                        detail.Add("PanddingAmt", PendingAmt.ToString("#,##0.##"));
                         detail.Add("SpentAmt", totActAmt.ToString("#,##0.##"));
                         detail.Add("RemAmt", totRemAmt.ToString("#,##0.##"));
                     }

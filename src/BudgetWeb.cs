@@ -64,26 +64,26 @@ namespace Budgets
                 root.AppendChild(el);
                 foreach (DataRow dr in dt.Rows)
                 {
-                    XmlElement employee = doc.CreateElement("PaymentDetail");
-                    root.AppendChild(employee);
+                    XmlElement paymentDetail = doc.CreateElement("PaymentDetail");
+                    root.AppendChild(paymentDetail);
                     XmlElement e1 = doc.CreateElement("PaymentId");
                     e1.InnerText = Convert.ToString(dr["PaymentId"]);
-                    employee.AppendChild(e1);
+                    paymentDetail.AppendChild(e1);
                     XmlElement e2 = doc.CreateElement("BudgetItemId");
                     e2.InnerText = Convert.ToString(dr["BudgetItemId"]);
-                    employee.AppendChild(e2);
+                    paymentDetail.AppendChild(e2);
                     XmlElement e3 = doc.CreateElement("pAmount");
                     e3.InnerText = Convert.ToString(dr["pAmount"]);
-                    employee.AppendChild(e3);
+                    paymentDetail.AppendChild(e3);
                     XmlElement e6 = doc.CreateElement("PaymentDate");
                     e6.InnerText = Convert.ToString(dr["PaymentDate"]);
-                    employee.AppendChild(e6);
+                    paymentDetail.AppendChild(e6);
                     XmlElement e4 = doc.CreateElement("PaymentName");
                     e4.InnerText = Convert.ToString(dr["PaymentName"]);
-                    employee.AppendChild(e4);
+                    paymentDetail.AppendChild(e4);
                     XmlElement e5 = doc.CreateElement("PaymentStatus");
                     e5.InnerText = Convert.ToString(dr["PaymentStatus"]);
-                    employee.AppendChild(e5);
+                    paymentDetail.AppendChild(e5);
                 }
                 // Save replaces any file already at the path. If saving fails, the catch below
                 // returns false.
@@ -142,9 +142,9 @@ namespace Budgets
                 {
                     // This keeps the id of the current row for each pass of the loop.
                     vBudGetItemId = Convert.ToInt32(dr["BudGetItemId"]);
-                    XmlElement employee = doc.CreateElement("BudGetItemId");
-                    employee.InnerText = Convert.ToString(dr["BudGetItemId"]);
-                    root.AppendChild(employee);
+                    XmlElement budGetItemId = doc.CreateElement("BudGetItemId");
+                    budGetItemId.InnerText = Convert.ToString(dr["BudGetItemId"]);
+                    root.AppendChild(budGetItemId);
                     XmlElement e1 = doc.CreateElement("BudgetId");
                     e1.InnerText = Convert.ToString(dr["BudgetId"]);
                     root.AppendChild(e1);
@@ -286,7 +286,7 @@ namespace Budgets
                 // This is budget minus total paid, rounded to 2 places. For example, 10000 -
                 // 2345.678 = 7654.32. The element written as SpentAmtAmt holds the unrounded paid
                 // total, not this value.
-                double vSpentAmt = Math.Round((vBudgetAmt - vTotalPaidAmt), 2);
+                double vRemAmt = Math.Round((vBudgetAmt - vTotalPaidAmt), 2);
                 XmlElement e1 = doc.CreateElement("BudgetAmt");
                 e1.InnerText = vBudgetAmt.ToString("0.00");
                 root.AppendChild(e1);
@@ -400,29 +400,29 @@ namespace Budgets
                 doc.AppendChild(root);
                 foreach (DataRow dr in dt.Rows)
                 {
-                    XmlElement employee = doc.CreateElement("Budget");
-                    root.AppendChild(employee);
+                    XmlElement budgetItem = doc.CreateElement("Budget");
+                    root.AppendChild(budgetItem);
                     XmlElement e1 = doc.CreateElement("BudGetItemId");
                     e1.InnerText = Convert.ToString(dr["BudGetItemId"]);
-                    employee.AppendChild(e1);
+                    budgetItem.AppendChild(e1);
                     int BudGetItemId = Convert.ToInt32(dr["BudGetItemId"]);
                     XmlElement e6 = doc.CreateElement("BudgetId");
                     e6.InnerText = Convert.ToString(dr["BudgetId"]);
-                    employee.AppendChild(e6);
+                    budgetItem.AppendChild(e6);
                     XmlElement e4 = doc.CreateElement("BudgetName");
                     e4.InnerText = Convert.ToString(dr["BudgetName"]);
-                    employee.AppendChild(e4);
+                    budgetItem.AppendChild(e4);
                     XmlElement e7 = doc.CreateElement("ItemId");
                     e7.InnerText = Convert.ToString(dr["ItemId"]);
-                    employee.AppendChild(e7);
+                    budgetItem.AppendChild(e7);
                     XmlElement e3 = doc.CreateElement("ItemName");
                     e3.InnerText = Convert.ToString(dr["ItemName"]);
-                    employee.AppendChild(e3);
+                    budgetItem.AppendChild(e3);
                     XmlElement e2 = doc.CreateElement("BudgetAmt");
                     e2.InnerText = Convert.ToString(dr["BudgetAmt"]);
-                    employee.AppendChild(e2);
-                    double vBudAmt = 0;
-                    double vSpentAmt = 0;
+                    budgetItem.AppendChild(e2);
+                    double vPaidAmt = 0;
+                    double vPendingAmt = 0;
                     DataRow[] drw = dtBudgetPaym.Select("BudgetItemId='" + BudGetItemId + "'");
                     if (drw.Length != 0)
                     {
@@ -434,24 +434,24 @@ namespace Budgets
                             // paid 300 plus pending 200 gives a SpentAmt of 500.00.
                             if (vPayStatus == 1)
                             {
-                                vBudAmt = vBudAmt + Convert.ToDouble(drp["Amount"]);
+                                vPaidAmt = vPaidAmt + Convert.ToDouble(drp["Amount"]);
                             }
                             else
                             {
-                                vSpentAmt = vSpentAmt + Convert.ToDouble(drp["Amount"]);
+                                vPendingAmt = vPendingAmt + Convert.ToDouble(drp["Amount"]);
                             }
                         }
                     }
-                    double vTotalSpentAmt = vBudAmt + vSpentAmt;
+                    double vTotalSpentAmt = vPaidAmt + vPendingAmt;
                     XmlElement e8 = doc.CreateElement("PaidAmt");
-                    e8.InnerText = vBudAmt.ToString("0.00");
-                    employee.AppendChild(e8);
+                    e8.InnerText = vPaidAmt.ToString("0.00");
+                    budgetItem.AppendChild(e8);
                     XmlElement e9 = doc.CreateElement("PanddingAmt");
-                    e9.InnerText = vSpentAmt.ToString("0.00");
-                    employee.AppendChild(e9);
+                    e9.InnerText = vPendingAmt.ToString("0.00");
+                    budgetItem.AppendChild(e9);
                     XmlElement ea = doc.CreateElement("SpentAmt");
                     ea.InnerText = vTotalSpentAmt.ToString("0.00");
-                    employee.AppendChild(ea);
+                    budgetItem.AppendChild(ea);
                 }
                 doc.Save(filepath);
                 return true;
@@ -478,8 +478,8 @@ namespace Budgets
                 {
                     throw new Exception(ocBudget.ErrorLog);
                 }
-                DataTable dt1 = ocBudget.GetBudgetDataById(vBudgetId, vEventId);
-                if (dt1 == null)
+                DataTable dtBudget = ocBudget.GetBudgetDataById(vBudgetId, vEventId);
+                if (dtBudget == null)
                 {
                     throw new Exception(ocBudget.ErrorLog);
                 }
@@ -513,35 +513,35 @@ namespace Budgets
                 root.AppendChild(el);
                 XmlElement el1 = doc.CreateElement("PaymentDetails");
                 root.AppendChild(el1);
-                foreach (DataRow dr in dt1.Rows)
+                foreach (DataRow dr in dtBudget.Rows)
                 {
-                    XmlElement employee = doc.CreateElement("Budget");
-                    budget.AppendChild(employee);
+                    XmlElement budgetItem = doc.CreateElement("Budget");
+                    budget.AppendChild(budgetItem);
                     XmlElement e1 = doc.CreateElement("BudGetItemId");
                     e1.InnerText = Convert.ToString(dr["BudGetItemId"]);
-                    employee.AppendChild(e1);
+                    budgetItem.AppendChild(e1);
                     BudGetItemId = Convert.ToInt32(dr["BudGetItemId"]);
                     XmlElement e2 = doc.CreateElement("BudgetId");
                     e2.InnerText = Convert.ToString(dr["BudgetId"]);
-                    employee.AppendChild(e2);
+                    budgetItem.AppendChild(e2);
                     XmlElement e3 = doc.CreateElement("BudgetName");
                     e3.InnerText = Convert.ToString(dr["BudgetName"]);
-                    employee.AppendChild(e3);
+                    budgetItem.AppendChild(e3);
                     XmlElement e4 = doc.CreateElement("ItemId");
                     e4.InnerText = Convert.ToString(dr["ItemId"]);
-                    employee.AppendChild(e4);
+                    budgetItem.AppendChild(e4);
                     XmlElement e5 = doc.CreateElement("ItemName");
                     e5.InnerText = Convert.ToString(dr["ItemName"]);
-                    employee.AppendChild(e5);
+                    budgetItem.AppendChild(e5);
                     XmlElement e6 = doc.CreateElement("BudgetAmt");
                     e6.InnerText = Convert.ToString(dr["BudgetAmt"]);
-                    employee.AppendChild(e6);
+                    budgetItem.AppendChild(e6);
                     XmlElement e7 = doc.CreateElement("Note");
                     e7.InnerText = Convert.ToString(dr["Note"]);
-                    employee.AppendChild(e7);
-                    double vBudgets = Convert.ToDouble(dr["BudgetAmt"]);
-                    double vBudAmt = 0;
-                    double vSpentAmt = 0;
+                    budgetItem.AppendChild(e7);
+                    double vBudgetAmt = Convert.ToDouble(dr["BudgetAmt"]);
+                    double vPaidAmt = 0;
+                    double vPendingAmt = 0;
                     DataRow[] drw = dt.Select("BudgetItemId='" + BudGetItemId + "'");
                     if (drw.Length != 0)
                     {
@@ -554,64 +554,64 @@ namespace Budgets
                             // and it goes negative when more has been paid than was budgeted.
                             if (vPayStatus == 1)
                             {
-                                vBudAmt = vBudAmt + Convert.ToDouble(drp["Amount"]);
+                                vPaidAmt = vPaidAmt + Convert.ToDouble(drp["Amount"]);
                             }
                             else
                             {
-                                vSpentAmt = vSpentAmt + Convert.ToDouble(drp["Amount"]);
+                                vPendingAmt = vPendingAmt + Convert.ToDouble(drp["Amount"]);
                             }
                         }
                     }
-                    double vTotalSpentAmt = vBudAmt + vSpentAmt;
-                    double vRemAmt = vBudgets - vTotalSpentAmt;
+                    double vTotalSpentAmt = vPaidAmt + vPendingAmt;
+                    double vRemAmt = vBudgetAmt - vTotalSpentAmt;
                     XmlElement e8 = doc.CreateElement("PaidAmt");
-                    e8.InnerText = vBudAmt.ToString("0.00");
-                    employee.AppendChild(e8);
+                    e8.InnerText = vPaidAmt.ToString("0.00");
+                    budgetItem.AppendChild(e8);
                     XmlElement e9 = doc.CreateElement("PanddingAmt");
-                    e9.InnerText = vSpentAmt.ToString("0.00");
-                    employee.AppendChild(e9);
+                    e9.InnerText = vPendingAmt.ToString("0.00");
+                    budgetItem.AppendChild(e9);
                     XmlElement ea = doc.CreateElement("SpentAmt");
                     ea.InnerText = vTotalSpentAmt.ToString("0.00");
-                    employee.AppendChild(ea);
+                    budgetItem.AppendChild(ea);
                     XmlElement eb = doc.CreateElement("RemAmt");
                     eb.InnerText = vRemAmt.ToString("0.00");
-                    employee.AppendChild(eb);
+                    budgetItem.AppendChild(eb);
                 }
                 // The payment list below is fetched for the BudGetItemId of the last row handled
                 // in the loop above, or 0 when that loop ran over no rows. Each payment also
                 // carries its own BudgetItemId.
-                DataTable dtss = ocBudget.GetBudgetPayment(BudGetItemId, vEventId);
-                if (dtss == null)
+                DataTable dtPayment = ocBudget.GetBudgetPayment(BudGetItemId, vEventId);
+                if (dtPayment == null)
                 {
                     throw new Exception(ocBudget.ErrorLog);
                 }
-                foreach (DataRow dr in dtss.Rows)
+                foreach (DataRow dr in dtPayment.Rows)
                 {
-                    XmlElement employee = doc.CreateElement("Payment");
-                    el1.AppendChild(employee);
+                    XmlElement payment = doc.CreateElement("Payment");
+                    el1.AppendChild(payment);
                     XmlElement e1 = doc.CreateElement("PaymentId");
                     e1.InnerText = Convert.ToString(dr["PaymentId"]);
-                    employee.AppendChild(e1);
+                    payment.AppendChild(e1);
                     XmlElement e2 = doc.CreateElement("BudgetItemId");
                     e2.InnerText = Convert.ToString(dr["BudgetItemId"]);
-                    employee.AppendChild(e2);
+                    payment.AppendChild(e2);
                     XmlElement e3 = doc.CreateElement("pAmount");
                     e3.InnerText = Convert.ToString(dr["pAmount"]);
-                    employee.AppendChild(e3);
+                    payment.AppendChild(e3);
                     XmlElement e6 = doc.CreateElement("PaymentDate");
                     // PaymentDate must convert to a DateTime, or the whole file is not saved. The
                     // other date fields in this class are written in their default string form.
                     e6.InnerText = Convert.ToDateTime(dr["PaymentDate"]).ToString("dd-MM-yyyy");
-                    employee.AppendChild(e6);
+                    payment.AppendChild(e6);
                     XmlElement e4 = doc.CreateElement("PaymentName");
                     e4.InnerText = Convert.ToString(dr["PaymentName"]);
-                    employee.AppendChild(e4);
+                    payment.AppendChild(e4);
                     XmlElement e5 = doc.CreateElement("PaymentStatus");
                     e5.InnerText = Convert.ToString(dr["PaymentStatus"]);
-                    employee.AppendChild(e5);
+                    payment.AppendChild(e5);
                     XmlElement e7 = doc.CreateElement("RemainderFlag");
                     e7.InnerText = Convert.ToString(dr["RemainderFlag"]);
-                    employee.AppendChild(e7);
+                    payment.AppendChild(e7);
                 }
                 doc.Save(filepath);
                 return true;
