@@ -163,7 +163,7 @@ namespace Budgets
                     }
                     item = new Dictionary<string, string>();
                     item.Add("ItemId", Convert.ToString(itemId));
-                    item.Add("ItemName", Convert.ToString(itemName));
+                    item.Add("ItemName", itemName);
                     // Only the rupee symbol switches to Indian digit grouping. Every other
                     // currency, or no symbol, uses "#,##0.##" with the current thread culture's
                     // separators, so 1234567.5 shows as "1,234,567.5" under en-US.
@@ -416,7 +416,7 @@ namespace Budgets
                     }
                     detail = new Dictionary<string, string>();
                     detail.Add("ItemId", Convert.ToString(itemId));
-                    detail.Add("ItemName", Convert.ToString(itemName));
+                    detail.Add("ItemName", itemName);
                     if (curSymbol == "₹")
                     {
                         string budAmt = IndAmount(BudetAmt);
@@ -1062,8 +1062,8 @@ namespace Budgets
                     double itemPersen = Convert.ToDouble(drItem["ItemPersen"]);
                     detail = new Dictionary<string, string>();
                     detail.Add("ItemId", Convert.ToString(itemId));
-                    detail.Add("ItemName", Convert.ToString(itemName));
-                    detail.Add("ColorName", Convert.ToString(colorName));
+                    detail.Add("ItemName", itemName);
+                    detail.Add("ColorName", colorName);
                     double itemwiseBudAmt = 0;
                     DataRow[] drBudgetData = dTbudget.Select("ItemId='" + itemId + "'");
                     if (drBudgetData.Length != 0)
@@ -1406,7 +1406,7 @@ namespace Budgets
                     data.Add("SpentAmt", spamt);
                     // The estimated amount is rounded to whole units, for example 499999.6 to
                     // 500000. The budget and spent amounts keep up to two decimals.
-                    double estAmt = Math.Round(Convert.ToDouble(BudetAmt),0);
+                    double estAmt = Math.Round(BudetAmt,0);
                     string estamt = IndAmount(estAmt);
                     data.Add("EstimatedAmt", estamt);
                 }
@@ -1414,7 +1414,7 @@ namespace Budgets
                 {
                     data.Add("BudgetAmt", dBugAmt.ToString("#,##0.##"));
                     data.Add("SpentAmt", ActualAmt.ToString("#,##0.##"));
-                    double estAmt = Math.Round(Convert.ToDouble(BudetAmt),0);
+                    double estAmt = Math.Round(BudetAmt,0);
                     data.Add("EstimatedAmt", estAmt.ToString("#,##0.##"));
                 }
 
@@ -1512,7 +1512,7 @@ namespace Budgets
 
                     Dictionary<string, object> details = new Dictionary<string, object>();
                     details.Add("BudgetId", Convert.ToString(BudgetId));
-                    details.Add("BudgetName", Convert.ToString(BudgetName));
+                    details.Add("BudgetName", BudgetName);
                     details.Add("BudgetAmt", BudAmt.ToString("0.00"));
                     details.Add("BudgetSpnt", BSpentAmt.ToString("0.00"));
                     budDetails.Add(details);
@@ -2041,7 +2041,7 @@ namespace Budgets
 
                 XmlElement totalcount = xmlDoc.CreateElement("TotalCount");
                 // TotalCount is written before the rows so readers can size their list first.
-                totalcount.InnerText = Convert.ToString(dTBudgetPay.Rows.Count.ToString());
+                totalcount.InnerText = dTBudgetPay.Rows.Count.ToString();
                 payment.AppendChild(totalcount);
 
                 foreach (DataRow drBPay in dTBudgetPay.Rows)

@@ -350,7 +350,7 @@ namespace Budgets
                     f1.InnerText = Convert.ToString(vItemId);
                     itm.AppendChild(f1);
                     XmlElement f2 = doc.CreateElement("ItemName");
-                    f2.InnerText = Convert.ToString(vItemName);
+                    f2.InnerText = vItemName;
                     itm.AppendChild(f2);
                     XmlElement f3 = doc.CreateElement("BudgetAmt");
                     f3.InnerText = vItemBudAmt.ToString("0.00");
