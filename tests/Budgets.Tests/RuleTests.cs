@@ -3,12 +3,12 @@ using System.Data;
 using System.Linq;
 using System.Text.Json;
 using Xunit;
-using static Budgets.Tests.JobTests;
+using static Budgets.Tests.PageCallTests;
 
 namespace Budgets.Tests
 {
     /// <summary>
-    /// The rules, branches and error paths that the jobs rest on.
+    /// The rules, branches and error paths that the page calls rest on.
     /// </summary>
     public class RuleTests
     {

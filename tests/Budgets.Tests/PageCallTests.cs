@@ -9,10 +9,10 @@ using Xunit;
 namespace Budgets.Tests
 {
     /// <summary>
-    /// One test for each job, called as the pages call the library, against the SQL Server
-    /// stand-in and MariaDB.
+    /// One test for each call that the pages make, called as they call the library, against the
+    /// SQL Server stand-in and MariaDB.
     /// </summary>
-    public class JobTests
+    public class PageCallTests
     {
         private const int User = 7;
         private static readonly DateTime Reminder = new DateTime(2027, 1, 20);
