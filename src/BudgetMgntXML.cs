@@ -1479,20 +1479,20 @@ namespace Budgets
                         throw new Exception(ocBudget.ErrorLog);
                     }
 
-                    int ItemId = 0;
+                    int BudGetItemId = 0;
                     string ItemName = string.Empty;
 
                     // Only the last item row of each budget is kept, for its line id, name and
                     // amount.
                     foreach (DataRow drBudData in dTbudgetData.Rows)
                     {
-                        ItemId = Convert.ToInt32(drBudData["BudGetItemId"]);
+                        BudGetItemId = Convert.ToInt32(drBudData["BudGetItemId"]);
                         ItemName = Convert.ToString(drBudData["ItemName"]);
                         BudAmt = Convert.ToDouble(drBudData["BudgetAmt"]);
                     }
 
                     //for To Get Budget Payment Details
-                    DataTable dtBudgetPayment = ocBudget.GetBudgetPayment(ItemId, vEventId);
+                    DataTable dtBudgetPayment = ocBudget.GetBudgetPayment(BudGetItemId, vEventId);
                     if (dtBudgetPayment == null)
                     {
                         throw new Exception(ocBudget.ErrorLog);
@@ -1500,7 +1500,7 @@ namespace Budgets
 
                     // Payments are filtered by BudgetItemId against the line id taken above, then
                     // summed both per budget and for the whole event.
-                    DataRow[] drBudPament = dtBudgetPayment.Select("BudgetItemId='" + ItemId + "'", "PaymentDate ASC");
+                    DataRow[] drBudPament = dtBudgetPayment.Select("BudgetItemId='" + BudGetItemId + "'", "PaymentDate ASC");
                     if (drBudPament.Length != 0)
                     {
                         foreach (DataRow drBudPayment in drBudPament)
@@ -1564,25 +1564,25 @@ namespace Budgets
                     throw new Exception(ocBudget.ErrorLog);
                 }
 
-                int ItemId = 0;
+                int BudGetItemId = 0;
                 string ItemName = string.Empty;
                 double BudAmt = 0;
                 foreach (DataRow drBudData in dTbudgetData.Rows)
                 {
-                    ItemId = Convert.ToInt32(drBudData["BudGetItemId"]);
+                    BudGetItemId = Convert.ToInt32(drBudData["BudGetItemId"]);
                     ItemName = Convert.ToString(drBudData["ItemName"]);
                     BudAmt = Convert.ToDouble(drBudData["BudgetAmt"]);
                 }
 
                 //for To Get Budget Payment Details
-                DataTable dtBudgetPayment = ocBudget.GetBudgetPayment(ItemId,vEventId);
+                DataTable dtBudgetPayment = ocBudget.GetBudgetPayment(BudGetItemId,vEventId);
                 if (dtBudgetPayment == null)
                 {
                     throw new Exception(ocBudget.ErrorLog);
                 }
 
                 List<Dictionary<string, object>> budDetails = new List<Dictionary<string, object>>();
-                DataRow[] drBudPament = dtBudgetPayment.Select("BudgetItemId='" + ItemId + "'","PaymentDate ASC");
+                DataRow[] drBudPament = dtBudgetPayment.Select("BudgetItemId='" + BudGetItemId + "'","PaymentDate ASC");
                 double BSpentAmt = 0;
                 double BPaidAmt = 0;
                 double BPanddigAmt = 0;
@@ -1633,7 +1633,7 @@ namespace Budgets
                 // 10000 - 5000 = 5000.
                 double BReaming = BudAmt - BSpentAmt;
                 data.Add("BudgetReaming", BReaming.ToString("0.00"));
-                data.Add("BudgetIemId", Convert.ToString(ItemId));
+                data.Add("BudgetIemId", Convert.ToString(BudGetItemId));
                 data.Add("BudgetPayments", budDetails);
 
                 return giveJson(data);
