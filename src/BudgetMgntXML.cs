@@ -1547,13 +1547,13 @@ namespace Budgets
             {
                 ClearErrors();
                 //Get BudgetName
-                DataTable dTBudAmt = ocBudget.GetBudgetName(vBudgetId);
-                if (dTBudAmt == null)
+                DataTable dTBudName = ocBudget.GetBudgetName(vBudgetId);
+                if (dTBudName == null)
                 {
                     throw new Exception(ocBudget.ErrorLog);
                 }
                 string BudName = string.Empty;
-                foreach (DataRow drName in dTBudAmt.Rows)
+                foreach (DataRow drName in dTBudName.Rows)
                 {
                     BudName = Convert.ToString(drName["BudgetName"]);
                 }
@@ -1725,9 +1725,9 @@ namespace Budgets
                     BId.InnerText = Convert.ToString(drData["BudgetId"]);
                     ItemDet.AppendChild(BId);
 
-                    XmlElement TtemName = xmlDoc.CreateElement("BudgetName");
-                    TtemName.InnerText = Convert.ToString(drData["BudgetName"]);
-                    ItemDet.AppendChild(TtemName);
+                    XmlElement BudgetName = xmlDoc.CreateElement("BudgetName");
+                    BudgetName.InnerText = Convert.ToString(drData["BudgetName"]);
+                    ItemDet.AppendChild(BudgetName);
 
                     XmlElement ItemId = xmlDoc.CreateElement("ItemId");
                     ItemId.InnerText = Convert.ToString(drData["ItemId"]);
@@ -1832,9 +1832,9 @@ namespace Budgets
                     BItemId.InnerText = Convert.ToString(drData["BudGetItemId"]);
                     BudgetDetails.AppendChild(BItemId);
 
-                    XmlElement TtemName = xmlDoc.CreateElement("BudgetName");
-                    TtemName.InnerText = Convert.ToString(drData["BudgetName"]);
-                    BudgetDetails.AppendChild(TtemName);
+                    XmlElement BudgetName = xmlDoc.CreateElement("BudgetName");
+                    BudgetName.InnerText = Convert.ToString(drData["BudgetName"]);
+                    BudgetDetails.AppendChild(BudgetName);
 
                     XmlElement ItemId = xmlDoc.CreateElement("ItemId");
                     ItemId.InnerText = Convert.ToString(drData["ItemId"]);
